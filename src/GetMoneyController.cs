@@ -1,6 +1,5 @@
 using CommonLibrary;
 using DG.Tweening;
-using TestSpace;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;

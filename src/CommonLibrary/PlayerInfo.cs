@@ -80,11 +80,9 @@
             get{ return isAdsRemoved; }
             set{ isAdsRemoved = value;}
         }
-        /// <summary>
-        /// Has no body, so calling it leaves TotalMoney unchanged.
-        /// </summary>
         public void HalveTotalMoney()
         {
+            totalMoney /= 2;
         }
     }
 }
