@@ -1,0 +1,21 @@
+// Stand-in for the Unity engine (no registry serves it): Random (seeded again by Host.Reset).
+namespace UnityEngine
+{
+    public static class Random
+    {
+        static System.Random rng = new System.Random(0);
+
+        public static float value => (float)rng.NextDouble();
+
+        // Both ends included.
+        public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
+
+        // max excluded.
+        public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
+
+        internal static void Reset()
+        {
+            rng = new System.Random(0);
+        }
+    }
+}
