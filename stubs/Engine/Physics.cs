@@ -90,7 +90,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return collider.gameObject; } }
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public Vector3 moveDirection { get; internal set; }
     }
 
     public class CharacterController : Collider
@@ -98,10 +97,6 @@ namespace UnityEngine
         public Vector3 center { get; set; } = Vector3.zero;
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        [NonSerialized]
-        bool grounded;
-
-        public bool isGrounded => grounded;
 
         // An upright box around the capsule.
         internal override Bounds WorldBounds()
@@ -127,7 +122,6 @@ namespace UnityEngine
             {
                 motion.y = -bottom;
             }
-            grounded = bottom + motion.y <= 1e-4f;
             float hitT = 1f;
             Collider hit = null;
             Vector3 normal = Vector3.zero;
@@ -153,7 +147,6 @@ namespace UnityEngine
                     collider = hit,
                     point = hit.bounds.ClosestPoint(b.center + motion * hitT),
                     normal = normal,
-                    moveDirection = motion.normalized,
                 };
                 Host.SendToObject(go, Host.Msg.OnControllerColliderHit, info);
             }

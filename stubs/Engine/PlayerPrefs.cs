@@ -50,31 +50,26 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value)
         {
-            DeleteKey(key, false);
+            Remove(key);
             store.ints[key] = value;
             Save();
         }
 
         public static void SetFloat(string key, float value)
         {
-            DeleteKey(key, false);
+            Remove(key);
             store.floats[key] = value;
             Save();
         }
 
         public static void SetString(string key, string value)
         {
-            DeleteKey(key, false);
+            Remove(key);
             store.strings[key] = value;
             Save();
         }
 
         public static bool HasKey(string key) => store.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key);
-
-        public static void DeleteKey(string key)
-        {
-            DeleteKey(key, true);
-        }
 
         public static void DeleteAll()
         {
@@ -90,15 +85,12 @@ namespace UnityEngine
             }
         }
 
-        static void DeleteKey(string key, bool save)
+        // A key holds one type of value at a time.
+        static void Remove(string key)
         {
             store.ints.Remove(key);
             store.floats.Remove(key);
             store.strings.Remove(key);
-            if (save)
-            {
-                Save();
-            }
         }
 
         internal static void Reset()

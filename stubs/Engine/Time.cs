@@ -8,16 +8,10 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get; private set; }
 
         public static float time => (float)scaled;
 
         public static float unscaledTime => (float)unscaled;
-
-        public static float realtimeSinceStartup => (float)unscaled;
-
-        // The fixed step runs once a frame, so it lasts the frame's deltaTime.
-        public static float fixedDeltaTime => deltaTime;
 
         internal static double UnscaledExact => unscaled;
 
@@ -29,7 +23,6 @@ namespace UnityEngine
             deltaTime = unscaledDeltaTime * timeScale;
             unscaled += unscaledDeltaTime;
             scaled += deltaTime;
-            frameCount++;
         }
 
         internal static void Reset()
@@ -37,7 +30,6 @@ namespace UnityEngine
             scaled = unscaled = 0;
             deltaTime = unscaledDeltaTime = 0f;
             timeScale = 1f;
-            frameCount = 0;
         }
     }
 }

@@ -28,11 +28,6 @@ namespace UnityEngine.Events
             listeners.RemoveAll(l => l == call);
         }
 
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         // Listeners added or removed while invoking take effect from the next Invoke.
         public void Invoke()
         {
@@ -48,14 +43,6 @@ namespace UnityEngine
 {
     public class Font : Object
     {
-        public Font()
-        {
-        }
-
-        public Font(string name)
-        {
-            this.name = name;
-        }
     }
 
     public class Sprite : Object
@@ -102,7 +89,6 @@ namespace UnityEngine.UI
         private readonly List<int> indices = new List<int>();
 
         public int currentVertCount => vertices.Count;
-        public int currentIndexCount => indices.Count;
 
         public void Clear()
         {
@@ -284,9 +270,7 @@ namespace UnityEngine.UI
         public abstract void ModifyMesh(VertexHelper vh);
     }
 
-    // Selectable-like: a click (OnPointerClick, as the event system sends it) invokes onClick when
-    // the button is active, enabled and interactable.
-    public class Button : UIBehaviour, IPointerClickHandler
+    public class Button : UIBehaviour
     {
         [Serializable]
         public class ButtonClickedEvent : Events.UnityEvent
@@ -295,20 +279,10 @@ namespace UnityEngine.UI
 
         private ButtonClickedEvent clickedEvent = new ButtonClickedEvent();
 
-        public bool interactable { get; set; } = true;
-
         public ButtonClickedEvent onClick
         {
             get { return clickedEvent; }
             set { clickedEvent = value; }
-        }
-
-        public void OnPointerClick(PointerEventData eventData)
-        {
-            if (IsActive() && interactable)
-            {
-                clickedEvent.Invoke();
-            }
         }
     }
 }
