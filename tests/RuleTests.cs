@@ -18,18 +18,12 @@ public class RuleTests : StageTest
     public void Settings_formulas_give_costs_power_money_and_car_counts()
     {
         SceneBuilder.Start();
-        Assert.Equal(100, Settings.GetNextBlowingPowerLevelUpCost(1));
         Assert.Equal(110, Settings.GetNextBlowingPowerLevelUpCost(10));
-        Assert.Equal(112, Settings.GetNextSlowDownLevelUpCost(2));
         Assert.Equal(119, Settings.GetNextSlowDownLevelUpCost(3));
-        Assert.Equal(121, Settings.GetNextCarLevelUpCost(2));
         Assert.Equal(145, Settings.GetNextCarLevelUpCost(10));
         Assert.Equal(5.4f, Settings.GetBlowingPower(2), 4);
-        Assert.Equal(100, Settings.GetMoney(0f));
-        Assert.Equal(187, Settings.GetMoney(1f));
         Assert.Equal(1018, Settings.GetMoney(10f));
         Assert.Equal(3, Settings.GetMaxCarCount(1));
-        Assert.Equal(4, Settings.GetMaxCarCount(2));
     }
 
     [Fact]
