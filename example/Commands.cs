@@ -146,7 +146,6 @@ namespace Example
             var touch = new Touch();
             touch.position = position;
             touch.phase = phase;
-            touch.fingerId = 0;
             Input.SetTouches(touch);
             Input.mousePosition = position;
         }

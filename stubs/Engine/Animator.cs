@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (no registry serves it): Animator and AnimatorStateInfo. A state
 // is only a name; each lasts one second, and a finished state falls back to the entry state.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -14,8 +13,6 @@ namespace UnityEngine
         private string currentState;
         [NonSerialized]
         private float stateTime;
-        [NonSerialized]
-        private Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public bool isInitialized => isActiveAndEnabled;
 
@@ -31,9 +28,9 @@ namespace UnityEngine
             Play(name);
         }
 
+        // No state of the stand-in's controller reads parameters.
         public void SetFloat(string name, float value)
         {
-            floats[name] = value;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

@@ -8,7 +8,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         private int sampleCount;
-        private int channelCount;
         private int sampleRate;
 
         private AudioClip()
@@ -16,9 +15,7 @@ namespace UnityEngine
         }
 
         public int samples => sampleCount;
-        public int channels => channelCount;
         public int frequency => sampleRate;
-        public float length => sampleRate > 0 ? (float)sampleCount / sampleRate : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
@@ -26,7 +23,6 @@ namespace UnityEngine
             {
                 name = name,
                 sampleCount = lengthSamples,
-                channelCount = channels,
                 sampleRate = frequency,
             };
         }

@@ -23,7 +23,6 @@ namespace UnityEngine
         static readonly Dictionary<Type, MethodInfo[]> methodCache = new Dictionary<Type, MethodInfo[]>();
         static bool inFrame, initializersRun;
         static string pendingScene;
-        static AsyncOperation pendingOp;
 
         // Destroys everything (no messages), then clears every static engine state.
         public static void Reset()
@@ -42,7 +41,6 @@ namespace UnityEngine
             pendingDestroy.Clear();
             inFrame = initializersRun = false;
             pendingScene = null;
-            pendingOp = null;
             SceneManager.Reset();
             Resources.Clear();
             Input.Reset();
@@ -137,10 +135,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void RequestLoad(string name, AsyncOperation op)
+        internal static void RequestLoad(string name)
         {
             pendingScene = name;
-            pendingOp = op;
             if (!inFrame)
             {
                 pendingScene = null;
@@ -150,8 +147,6 @@ namespace UnityEngine
 
         static void LoadNow(string name)
         {
-            var op = pendingOp;
-            pendingOp = null;
             DestroyPending();
             foreach (var g in scene.ToArray())
             {
@@ -167,10 +162,6 @@ namespace UnityEngine
                 RunInitializers();
             }
             SceneManager.RaiseLoaded(name);
-            if (op != null)
-            {
-                op.isDone = true;
-            }
         }
 
         // Static [RuntimeInitializeOnLoadMethod] methods of the loaded assemblies that use the engine.

@@ -1,23 +1,17 @@
 // Stand-in for the Unity engine (no registry serves it): ParticleSystem, which emits nothing but
-// plays on enable for `duration` seconds (scaled time) and then stops.
+// plays on enable for its duration (a second of scaled time) and then stops.
 using System;
 
 namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
-        private float durationSeconds = 1f;
+        private float duration = 1f;
 
         [NonSerialized]
         private bool playing;
         [NonSerialized]
         private float elapsed;
-
-        public float duration
-        {
-            get { return durationSeconds; }
-            set { durationSeconds = value; }
-        }
 
         public bool isPlaying => playing;
 
@@ -45,7 +39,7 @@ namespace UnityEngine
                 return;
             }
             elapsed += deltaTime;
-            if (elapsed >= durationSeconds)
+            if (elapsed >= duration)
             {
                 Stop();
             }

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public class AsyncOperation
     {
-        public bool isDone { get; internal set; }
     }
 }
 
@@ -16,7 +15,6 @@ namespace UnityEngine.SceneManagement
     public enum LoadSceneMode
     {
         Single,
-        Additive,
     }
 
     public struct Scene
@@ -31,14 +29,13 @@ namespace UnityEngine.SceneManagement
         // At the end of the current frame, or at once when no frame is running.
         public static void LoadScene(string sceneName)
         {
-            Host.RequestLoad(sceneName, null);
+            Host.RequestLoad(sceneName);
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            var op = new AsyncOperation();
-            Host.RequestLoad(sceneName, op);
-            return op;
+            Host.RequestLoad(sceneName);
+            return new AsyncOperation();
         }
 
         internal static void RaiseLoaded(string sceneName)
