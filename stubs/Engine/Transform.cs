@@ -28,12 +28,6 @@ namespace UnityEngine
             set { lr = value; }
         }
 
-        public Vector3 localScale
-        {
-            get { return ls; }
-            set { ls = value; }
-        }
-
         public Vector3 position
         {
             get { return parentTr == null ? lp : parentTr.TransformPoint(lp); }
@@ -48,23 +42,13 @@ namespace UnityEngine
 
         public Vector3 lossyScale => parentTr == null ? ls : Vector3.Scale(parentTr.lossyScale, ls);
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 right => rotation * Vector3.right;
 
         public Vector3 up => rotation * Vector3.up;
-
-        public Transform parent
-        {
-            get { return parentTr; }
-            set { SetParent(value, true); }
-        }
 
         public Transform root => parentTr == null ? this : parentTr.root;
 
