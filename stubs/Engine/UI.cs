@@ -9,7 +9,6 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
@@ -47,11 +46,9 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        private Texture spriteTexture;
         private Rect spriteRect;
         private Vector4 spriteBorder;
 
-        public Texture texture => spriteTexture;
         public Rect rect => spriteRect;
         // Left, bottom, right, top, in the rect's units.
         public Vector4 border => spriteBorder;
@@ -59,7 +56,7 @@ namespace UnityEngine
         // Stand-in signature: the pivot is ignored; the border is given directly.
         public static Sprite Create(Texture texture, Rect rect, Vector2 pivot, Vector4 border = default)
         {
-            return new Sprite { spriteTexture = texture, spriteRect = rect, spriteBorder = border };
+            return new Sprite { spriteRect = rect, spriteBorder = border };
         }
     }
 }
@@ -80,20 +77,17 @@ namespace UnityEngine.UI
     {
         public Vector3 position;
         public Color32 color;
-        public Vector2 uv0;
     }
 
     public class VertexHelper
     {
         private readonly List<UIVertex> vertices = new List<UIVertex>();
-        private readonly List<int> indices = new List<int>();
 
         public int currentVertCount => vertices.Count;
 
         public void Clear()
         {
             vertices.Clear();
-            indices.Clear();
         }
 
         public void PopulateUIVertex(ref UIVertex vertex, int i)
@@ -106,35 +100,13 @@ namespace UnityEngine.UI
             vertices[i] = vertex;
         }
 
-        public void AddVert(UIVertex vertex)
-        {
-            vertices.Add(vertex);
-        }
-
-        public void AddVert(Vector3 position, Color32 color, Vector2 uv0)
-        {
-            vertices.Add(new UIVertex { position = position, color = color, uv0 = uv0 });
-        }
-
-        public void AddTriangle(int idx0, int idx1, int idx2)
-        {
-            indices.Add(idx0);
-            indices.Add(idx1);
-            indices.Add(idx2);
-        }
-
         // Stand-in helper: one quad from four corners given in drawing order.
-        internal void AddQuad(Vector2 v0, Vector2 v1, Vector2 v2, Vector2 v3, Color color, Rect area)
+        internal void AddQuad(Vector2 v0, Vector2 v1, Vector2 v2, Vector2 v3, Color color)
         {
-            int start = vertices.Count;
             foreach (var v in new[] { v0, v1, v2, v3 })
             {
-                float u = area.width != 0f ? (v.x - area.xMin) / area.width : 0f;
-                float t = area.height != 0f ? (v.y - area.yMin) / area.height : 0f;
-                AddVert(new Vector3(v.x, v.y, 0f), color, new Vector2(u, t));
+                vertices.Add(new UIVertex { position = new Vector3(v.x, v.y, 0f), color = color });
             }
-            AddTriangle(start, start + 1, start + 2);
-            AddTriangle(start + 2, start + 3, start);
         }
     }
 
@@ -163,7 +135,7 @@ namespace UnityEngine.UI
             vh.Clear();
             Rect r = Area;
             vh.AddQuad(new Vector2(r.xMin, r.yMin), new Vector2(r.xMin, r.yMax), new Vector2(r.xMax, r.yMax),
-                new Vector2(r.xMax, r.yMin), color, r);
+                new Vector2(r.xMax, r.yMin), color);
         }
 
         // Builds the mesh, then lets each enabled mesh effect on this object modify it.
@@ -210,7 +182,7 @@ namespace UnityEngine.UI
                 {
                     float bottom = top - fontSize;
                     vh.AddQuad(new Vector2(x, top), new Vector2(x + width, top), new Vector2(x + width, bottom),
-                        new Vector2(x, bottom), color, r);
+                        new Vector2(x, bottom), color);
                 }
                 x += width;
             }
@@ -257,7 +229,7 @@ namespace UnityEngine.UI
                 for (int j = 0; j < 3; j++)
                 {
                     vh.AddQuad(new Vector2(xs[i], ys[j]), new Vector2(xs[i], ys[j + 1]), new Vector2(xs[i + 1], ys[j + 1]),
-                        new Vector2(xs[i + 1], ys[j]), color, r);
+                        new Vector2(xs[i + 1], ys[j]), color);
                 }
             }
         }
