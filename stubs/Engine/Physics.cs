@@ -52,7 +52,6 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
 
         public Bounds bounds => WorldBounds();
@@ -208,7 +207,7 @@ namespace UnityEngine
                 {
                     foreach (var c in g.components)
                     {
-                        if (c is Collider col && col.enabled)
+                        if (c is Collider col)
                         {
                             list.Add(col);
                         }

@@ -39,14 +39,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        private bool isEnabled = true;
         private Material[] materialArray = new Material[0];
-
-        public bool enabled
-        {
-            get { return isEnabled; }
-            set { isEnabled = value; }
-        }
 
         // The first material (the stand-in makes no per-renderer copy).
         public Material material
