@@ -5,13 +5,8 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random(0);
 
-        public static float value => (float)rng.NextDouble();
-
         // Both ends included.
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
-
-        // max excluded.
-        public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
 
         internal static void Reset()
         {

@@ -1,19 +1,12 @@
 // Stand-in for Google Mobile Ads (no registry serves it): an ad service that lets the calls run and
 // prints each one.
 using System;
-using System.Collections.Generic;
 
 namespace GoogleMobileAds.Api
 {
     public enum AdPosition
     {
-        Top,
-        Bottom,
-        TopLeft,
-        TopRight,
-        BottomLeft,
         BottomRight,
-        Center
     }
 
     public class AdSize
@@ -35,8 +28,6 @@ namespace GoogleMobileAds.Api
 
     public class AdRequest
     {
-        internal readonly List<string> testDevices = new List<string>();
-
         private AdRequest()
         {
         }
@@ -47,7 +38,6 @@ namespace GoogleMobileAds.Api
 
             public Builder AddTestDevice(string deviceId)
             {
-                request.testDevices.Add(deviceId);
                 return this;
             }
 
