@@ -176,10 +176,7 @@ public class RuleTests : StageTest
     public void Bgm_with_an_intro_crossfades_to_the_loop_start_at_the_loop_point()
     {
         var sound = Sounds();
-        var data = ScriptableObject.CreateInstance<BgmDataScriptableObject>();
-        SceneBuilder.Set(data, "bgm", AudioClip.Create("Bgm", 44100 * 10, 1, 44100, false));
-        SceneBuilder.Set(data, "introLength", 2f);
-        SceneBuilder.Set(data, "endLength", 8f);
+        var data = IntroLoop();
         var main = sound.PlayBgm(data);
         Host.Run(7.6f);
         Assert.Same(main, sound.CurrentBgmSrc);
@@ -192,22 +189,35 @@ public class RuleTests : StageTest
         Assert.True(loop.isPlaying);
         Assert.Equal(0.5f, loop.volume);
         Assert.InRange(loop.time, 2.3f, 2.6f);
+        // The same clip asked for again keeps looping; a stop keeps it stopped past the loop point.
+        Assert.Same(main, sound.PlayBgm(data.Bgm));
+        Host.Run(8f);
+        Assert.True(sound.CurrentBgmSrc.isPlaying);
+        sound.StopBgm();
+        Host.Run(4f);
+        Assert.Equal(new[] { 0f, 0f }, new[] { main.volume, loop.volume });
     }
 
     [Fact]
     public void Bgm_from_sound_data_fades_in_stays_and_fades_out()
     {
         var sound = Sounds();
+        sound.StopBgm();
+        sound.ChangeBgmVolume();
         var song = Sound("Song", 1f, 0.5f);
+        var old = sound.PlayBgm(IntroLoop());
+        Host.Run(8.5f);
+        old = sound.CurrentBgmSrc;
         sound.PlayBgm(song);
         Host.Run(0.5f);
         var bgm = sound.CurrentBgmSrc;
         Assert.True(bgm.isPlaying && bgm.loop);
-        Assert.InRange(bgm.volume, 0.3f, 0.7f);
+        Assert.InRange(bgm.volume, 0.15f, 0.35f);
         Host.Run(0.6f);
         sound.PlayBgm(song);
-        Host.Run(0.1f);
-        Assert.Equal(1f, bgm.volume);
+        Host.Run(6f);
+        Assert.Equal(0.5f, bgm.volume);
+        Assert.Equal(0f, old.volume);
         bool stopped = false;
         sound.StopBgm(() => stopped = true);
         Host.Run(0.6f);
@@ -215,7 +225,7 @@ public class RuleTests : StageTest
         Assert.Equal(0f, bgm.volume);
         sound.PlayBgm(song);
         Host.Run(0.5f);
-        Assert.InRange(bgm.volume, 0.3f, 0.7f);
+        Assert.InRange(bgm.volume, 0.15f, 0.35f);
     }
 
     [Fact]
@@ -310,6 +320,7 @@ public class RuleTests : StageTest
         Assert.Equal(new[] { l, r, r, l, l, r, r, l }, Colors<Text>(t => t.text = "ab"));
         Assert.Equal(new[] { l, l, r, r }, Colors<Image>(i => { }));
         Assert.Equal(new[] { w, w, w, w }, Colors<Image>(i => i.type = Image.Type.Tiled));
+        Assert.Equal(new[] { l, l, r, r }, Colors<Image>(i => i.type = Image.Type.Sliced));
         var sliced = Colors<Image>(i =>
         {
             i.type = Image.Type.Sliced;
@@ -384,6 +395,16 @@ public class RuleTests : StageTest
         Host.Reset();
         Assert.True(GameManager.Instance);
         return SoundManager.Instance;
+    }
+
+    // A 10 s clip whose loop runs from 2 s to 8 s.
+    static BgmDataScriptableObject IntroLoop()
+    {
+        var data = ScriptableObject.CreateInstance<BgmDataScriptableObject>();
+        SceneBuilder.Set(data, "bgm", AudioClip.Create("Bgm", 44100 * 10, 1, 44100, false));
+        SceneBuilder.Set(data, "introLength", 2f);
+        SceneBuilder.Set(data, "endLength", 8f);
+        return data;
     }
 
     static SoundData Sound(string name, float fadeIn, float fadeOut)

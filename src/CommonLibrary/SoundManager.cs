@@ -127,28 +127,33 @@ namespace CommonLibrary
 			// Reference comparison, so the same SoundData asset never restarts.
 			if (bgmData == data) { return; }
 
+			// Clearing these stops Update's loop crossfades of an intro/loop BGM.
+			endLengthSamples	= 0;
+			playingBgmData		= null;
+
 			bgmSrcMain = bgmSrcMain ?? this.gameObject.AddComponent<AudioSource>();
 
 			// 前のが終わってから流す
 			var fadeOutTime		= bgmData != null ? bgmData.FadeOutTime : 0f;
-			// This path uses only the main source. The new data is recorded only after the old BGM
-			// has faded out.
-			FadeOut(bgmSrcMain, fadeOutTime, () => {
+			// The current source fades out, and the new BGM plays on the main source. The new data
+			// is recorded only after the old BGM has faded out.
+			FadeOut(CurrentBgmSrc, fadeOutTime, () => {
 				bgmData = data;
+				isBGMAudioSourceMain = true;
 				Play(bgmSrcMain, bgmData, true);
 			});
 		}
 		public AudioSource PlayBgm(AudioClip clip, float volumeRate = 1f, float duration = CrossFadeDuration)
 		{
+			bgmSrcMain = bgmSrcMain ?? this.gameObject.AddComponent<AudioSource>();
+			// Only the main source's clip is compared, so a clip already playing there is left
+			// alone, with its intro/loop crossfades if it has them.
+			if (bgmSrcMain.clip == clip) { return bgmSrcMain; }
+
 			// Clearing these stops Update's loop crossfades for a plain looping clip.
 			introLengthSamples	= 0;
 			endLengthSamples	= 0;
 			playingBgmData		= null;
-
-			bgmSrcMain = bgmSrcMain ?? this.gameObject.AddComponent<AudioSource>();
-			// Only the main source's clip is compared, so a clip already playing there is left
-			// alone.
-			if (bgmSrcMain.clip == clip) { return bgmSrcMain; }
 
 			desirableVolume = volumeRate * GameManager.Instance.SettingInfo.BgmVolume;
 
@@ -218,6 +223,8 @@ namespace CommonLibrary
 		public void StopBgm(Action completedEvent = null)
 		{
 			var fadeOutTime		= bgmData != null ? bgmData.FadeOutTime : 0f;
+			// Clearing this stops Update's loop crossfades, so a stopped BGM does not fade back in.
+			endLengthSamples	= 0;
 			// With no SoundData the fade time is 0, so volume drops at once. The source is
 			// silenced but not stopped.
 			Fade(CurrentBgmSrc, 0, fadeOutTime, () => {
@@ -230,7 +237,9 @@ namespace CommonLibrary
 		public void ChangeBgmVolume(float volumeRate = 1f)
 		{
 			desirableVolume			= volumeRate * GameManager.Instance.SettingInfo.BgmVolume;
-			CurrentBgmSrc.volume	= desirableVolume;
+			if (CurrentBgmSrc != null) {
+				CurrentBgmSrc.volume	= desirableVolume;
+			}
 		}
 		public void FadeBgmVolume(float volumeRate, float duration = 0.5f, Action completedEvent = null)
 		{
@@ -313,13 +322,11 @@ namespace CommonLibrary
 				src.clip		= data.Clip;
 				src.loop		= data.IsLoop;
 				src.pitch		= data.LocalPitch;
-				if (data.LocalMixerGroup != null) {
-					src.outputAudioMixerGroup = data.LocalMixerGroup;
-				}
+				src.outputAudioMixerGroup = data.LocalMixerGroup;
 
 				src.Play();
 				if (isFade) {
-					// The fade ends at LocalVolume, not scaled by the player's volume setting.
+					// The fade ends at LocalVolume scaled by the player's BGM volume setting.
 					FadeIn(src, data, data.FadeInTime, completedEvent);
 				}
 
@@ -336,7 +343,7 @@ namespace CommonLibrary
 		{
 			if (null == data) { return; }
 
-			float soundVolume = data.LocalVolume;
+			float soundVolume = data.LocalVolume * GameManager.Instance.SettingInfo.BgmVolume;
 			if (0 < fadeInTime) {
 				this.NumberCountAsObservable(0, soundVolume, fadeInTime)
 				.Subscribe(rate => {
@@ -378,7 +385,7 @@ namespace CommonLibrary
 		private void Fade(AudioSource audioSource, float endVolume, float duration = CrossFadeDuration, Action completedEvent = null)
 		{
 			// クロスフェード対象が無い場合は終了
-			if (audioSource.clip == null) {
+			if (audioSource == null || audioSource.clip == null) {
 				// The callback still runs, so chained playback starts even when nothing was
 				// playing.
 				completedEvent?.Invoke();

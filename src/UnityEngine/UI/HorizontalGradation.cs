@@ -63,9 +63,9 @@ namespace UnityEngine.UI
             var vertex = new UIVertex();
             vh.PopulateUIVertex(ref vertex, 0);
             var left = vertex.position.x;
-            // Index 27 is taken as the far right edge of the sliced mesh; a mesh with fewer
-            // vertices fails here.
-            vh.PopulateUIVertex(ref vertex, 27);
+            // The last vertex is on the far right edge, both of the nine-cell sliced mesh and of
+            // the plain quad that a sprite without borders gives.
+            vh.PopulateUIVertex(ref vertex, vh.currentVertCount - 1);
             var right = vertex.position.x;
             var tmp = right - left;
 
