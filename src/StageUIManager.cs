@@ -121,10 +121,10 @@ public class StageUIManager : SingletonMonoBehaviour<StageUIManager>
         {
             outTime = System.DateTime.Now;
         }
-        else
+        else if (outTime != default(System.DateTime))
         {
             // Time spent paused is taken off the bonus, so it keeps counting down while the app is
-            // in the background.
+            // in the background; an unpause before any pause takes nothing off.
             System.TimeSpan span = System.DateTime.Now - outTime;
             double seconds = span.TotalSeconds;
             boostTime -= (float)seconds;

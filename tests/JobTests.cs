@@ -166,7 +166,7 @@ public class JobTests : StageTest
         Assert.Null(Shown("BoostPanelText"));
         Assert.Equal("BONUS:5:00", Shown("BoostTimeText"));
         Assert.Null(GameObject.Find("BoostButton"));
-        Run("wait 1");
+        Run("resume", "wait 1");
         Assert.Equal("BONUS:4:59", Shown("BoostTimeText"));
         var left = StageUIManager.Instance.boostTime;
         Run("pause");
