@@ -16,13 +16,14 @@ public class BannerManager : MonoBehaviour
         RequestBanner();
     }
     /// <summary>
-    /// Each call replaces bannerView with a new smart banner anchored bottom-right and starts
-    /// loading it.
+    /// Each call destroys the banner it replaces, makes a new smart banner anchored bottom-right
+    /// and starts loading it.
     /// </summary>
     public void RequestBanner()
     {
         string adUnitId;
         adUnitId = Android_Banner;
+        this.bannerView?.Destroy();
         // Initialize a BannerView.
         this.bannerView = new BannerView(adUnitId, AdSize.SmartBanner, AdPosition.BottomRight);
 
@@ -39,13 +40,14 @@ public class BannerManager : MonoBehaviour
         switch (key)
         {
             case 0:
-                this.bannerView.Show();
+                this.bannerView?.Show();
                 break;
             case 1:
-                this.bannerView.Hide();
+                this.bannerView?.Hide();
                 break;
             case 2:
-                this.bannerView.Destroy();
+                this.bannerView?.Destroy();
+                this.bannerView = null;
                 break;
             case 3:
                 RequestBanner();
