@@ -79,6 +79,6 @@ public class CarManager : MonoBehaviour
                 this.CreateCar();
             }
 
-        }, true);
+        }, true).SetLink(gameObject);
     }
 }

@@ -44,6 +44,11 @@ namespace DG.Tweening
                 {
                     continue;
                 }
+                if (!(tween.link is null) && !tween.link)
+                {
+                    tween.Kill();
+                    continue;
+                }
                 tween.elapsed += tween.ignoreTimeScale ? unscaledDeltaTime : deltaTime;
                 try
                 {

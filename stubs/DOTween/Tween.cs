@@ -10,6 +10,7 @@ namespace DG.Tweening
         internal float elapsed;
         internal bool ignoreTimeScale;
         internal bool killed;
+        internal UnityEngine.GameObject link;
 
         internal Tween()
         {
@@ -33,6 +34,13 @@ namespace DG.Tweening
         // Tweens play on their own; Play only hands the tween back.
         public static T Play<T>(this T tween) where T : Tween
         {
+            return tween;
+        }
+
+        // The tween is killed once the linked object is destroyed.
+        public static T SetLink<T>(this T tween, UnityEngine.GameObject gameObject) where T : Tween
+        {
+            tween.link = gameObject;
             return tween;
         }
     }
