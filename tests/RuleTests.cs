@@ -205,9 +205,9 @@ public class RuleTests : StageTest
         sound.StopBgm();
         sound.ChangeBgmVolume();
         var song = Sound("Song", 1f, 0.5f);
-        var old = sound.PlayBgm(IntroLoop());
+        sound.PlayBgm(IntroLoop());
         Host.Run(8.5f);
-        old = sound.CurrentBgmSrc;
+        var old = sound.CurrentBgmSrc;
         sound.PlayBgm(song);
         Host.Run(0.5f);
         var bgm = sound.CurrentBgmSrc;
