@@ -46,8 +46,6 @@ public class CarManager : MonoBehaviour
     public void CreateCar()
     {
         var waitTime = SettingsScriptableObject.Instance.GetCarAppearDuration(GameManager.Instance.PlayerInfo.CarLv);
-        // The delay actually used is a random value from 0.5 to 3.1 seconds.
-        waitTime = UnityEngine.Random.Range(0.5f, 3.1f);
 
         // The true argument ignores Time.timeScale, so spawning goes on even when time is scaled
         // or paused.

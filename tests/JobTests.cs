@@ -53,10 +53,12 @@ public class JobTests : StageTest
     {
         SceneBuilder.Start();
         Run("hold Up 1.7");
+        Info.CarLv = 23;
         var holder = GameObject.Find("CarManager/CarHolder").transform;
         var points = new[] { "StartPoint0", "StartPoint1", "EndPoint0", "EndPoint1" }.Select(n => GameObject.Find("CarManager/" + n).transform.position).ToArray();
         var last = new Dictionary<Transform, Vector3>();
         var starts = new List<Vector3>();
+        var startFrames = new List<int>();
         float slowest = 1f;
         int most = 0, gone = 0;
         for (int frame = 0; frame < 900; frame++)
@@ -75,6 +77,7 @@ public class JobTests : StageTest
                 if (!last.ContainsKey(car))
                 {
                     starts.Add(car.position);
+                    startFrames.Add(frame);
                 }
                 else if (Shown("DistanceText") == null)
                 {
@@ -85,7 +88,8 @@ public class JobTests : StageTest
         }
         Assert.Equal(points[0], starts[0]);
         Assert.All(starts.Skip(1).Select((p, i) => p + starts[i]), sum => Assert.Equal(points[0] + points[1], sum));
-        Assert.Equal(Settings.GetMaxCarCount(1), most);
+        Assert.Equal(Settings.GetMaxCarCount(23), most);
+        Assert.InRange((startFrames[1] - startFrames[0]) / 30f, Settings.GetCarAppearDuration(23), Settings.GetCarAppearDuration(23) + 0.05f);
         Assert.InRange(slowest, 0.01f, 0.2f);
         Assert.True(gone > 3 && Info.RecordDistance > 0f);
     }

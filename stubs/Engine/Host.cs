@@ -45,7 +45,6 @@ namespace UnityEngine
             Resources.Clear();
             Input.Reset();
             Time.Reset();
-            Random.Reset();
             PhysicsWorld.Reset();
             Application.targetFrameRate = -1;
             AudioListener.volume = 1f;
