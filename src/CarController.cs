@@ -148,7 +148,7 @@ public class CarController : MonoBehaviour
 				}
 			});
 
-		CommonLibrary.SingletonMonoBehaviour<CommonLibrary.SoundManager>.Instance.Play3DSound(SettingsScriptableObject.Instance.CarEngineSound, this.transform, true);
+		SingletonMonoBehaviour<SoundManager>.Instance.Play3DSound(SettingsScriptableObject.Instance.CarEngineSound, this.transform, true);
 	}
 
 	/// <summary>

@@ -52,7 +52,7 @@ public class CarManager : MonoBehaviour
         DOVirtual.DelayedCall(waitTime, () => {
 
             // 最大車数未満の場合に車を生成する
-            var carCount = GameObjectExtensions.Children(carHolderTr.gameObject).Count();
+            var carCount = carHolderTr.gameObject.Children().Count();
             if (carCount < SettingsScriptableObject.Instance.GetMaxCarCount(GameManager.Instance.PlayerInfo.CarLv))
             {
                 var i = this.selectPoint;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using CommonLibrary;
+using System.Linq;
 
 [CreateAssetMenu(fileName = "Settings", menuName = "ScriptableObjects/Create Settings")]
 public class SettingsScriptableObject : ScriptableObject
@@ -27,7 +28,7 @@ public class SettingsScriptableObject : ScriptableObject
     /// Each access picks a random prefab by shuffling with new GUIDs; returns null when the list is
     /// empty.
     /// </summary>
-    public Transform PlayerPrefab => System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OrderBy(playerPrefabList, x => System.Guid.NewGuid()));
+    public Transform PlayerPrefab => playerPrefabList.OrderBy(x => System.Guid.NewGuid()).FirstOrDefault();
 
     [SerializeField, Header("初期吹っ飛び力")]
     private int initialBlowingPower = 5;
@@ -155,7 +156,7 @@ public class SettingsScriptableObject : ScriptableObject
     /// <summary>
     /// Random on every access, like PlayerPrefab, so two reads can return different cars.
     /// </summary>
-    public CarController CarPrefab => System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OrderBy(carPrefabList, x => System.Guid.NewGuid()));
+    public CarController CarPrefab => carPrefabList.OrderBy(x => System.Guid.NewGuid()).FirstOrDefault();
     public int InitialCarCount => initialCarCount;
     public float InitialCarAppearDuration => initialCarAppearDuration;
     public float CarMoveSpeed => carMoveSpeed;
