@@ -155,7 +155,7 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>プレイヤーが轢かれた時に呼ぶ関数</summary>
-    public bool Hit(Vector3 hitPosition, float carSpeed)
+    public bool Hit(Vector3 hitPosition, float carPower)
     {
         // While blowing and already slower than the threshold, further hits are ignored and return
         // false; a fast-flying player can still be hit again and relaunched.

@@ -18,7 +18,7 @@ namespace UniRx.Triggers
             return animator.UpdateAsObservable()
                 .SkipWhile(_ => !animator.isInitialized)
                 .TakeWhile(_ => animator.isActiveAndEnabled)
-                .Where(info => animator.GetCurrentAnimatorStateInfo(layer).IsName(stateName))
+                .Where(_ => animator.GetCurrentAnimatorStateInfo(layer).IsName(stateName))
                 .Select(_ => animator.GetCurrentAnimatorStateInfo(layer).normalizedTime)
                 .TakeWhile(time => time <= 1f);
         }

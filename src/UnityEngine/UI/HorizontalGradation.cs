@@ -32,28 +32,28 @@ namespace UnityEngine.UI
         }
         private void ModifySimpleVertices(VertexHelper vh)
         {
-            int left, right;
+            int topRight, bottomRight;
             // Text quads are taken to have their right-side corners at indices 1 and 2 of each
             // group of four; other graphics at 2 and 3.
             if (base.graphic is Text)
             {
-                left = 1;
-                right = 2;
+                topRight = 1;
+                bottomRight = 2;
             }
             else
             {
-                left = 2;
-                right = 3;
+                topRight = 2;
+                bottomRight = 3;
             }
 
             var vertex = new UIVertex();
             for (int i = 0; i < vh.currentVertCount; ++i)
             {
                 vh.PopulateUIVertex(ref vertex, i);
-                int tmp = i % 4;
+                int corner = i % 4;
                 // Each vertex takes either the left or the right colour; Offset 0.5 gives the
                 // middle colour on every corner.
-                float t = (tmp == left || tmp == right) ? 1f : 0f;
+                float t = (corner == topRight || corner == bottomRight) ? 1f : 0f;
                 vertex.color = Color.Lerp(leftColor, rightColor, t + Offset);
                 vh.SetUIVertex(vertex, i);
             }
@@ -67,14 +67,14 @@ namespace UnityEngine.UI
             // the plain quad that a sprite without borders gives.
             vh.PopulateUIVertex(ref vertex, vh.currentVertCount - 1);
             var right = vertex.position.x;
-            var tmp = right - left;
+            var width = right - left;
 
             for (int i = 0; i < vh.currentVertCount; ++i)
             {
                 vh.PopulateUIVertex(ref vertex, i);
                 // Blend by x position across the width, e.g. a vertex halfway from left to right
                 // gets t = 0.5.
-                float t = (vertex.position.x - left) / tmp;
+                float t = (vertex.position.x - left) / width;
                 vertex.color = Color.Lerp(leftColor, rightColor, t + Offset);
                 vh.SetUIVertex(vertex, i);
             }
