@@ -21,8 +21,7 @@ public class BannerManager : MonoBehaviour
     /// </summary>
     public void RequestBanner()
     {
-        string adUnitId;
-        adUnitId = Android_Banner;
+        string adUnitId = Android_Banner;
         this.bannerView?.Destroy();
         // Initialize a BannerView.
         this.bannerView = new BannerView(adUnitId, AdSize.SmartBanner, AdPosition.BottomRight);

@@ -24,8 +24,7 @@ public class InsteManager : MonoBehaviour
     //インスタシャル広告
     public void RequestInterstitial()
     {
-        string adUnitId;
-        adUnitId = Android_Interstitial;
+        string adUnitId = Android_Interstitial;
 
         // Initialize an InterstitialAd.
         this.interstitial = new InterstitialAd(adUnitId);

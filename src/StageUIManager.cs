@@ -125,9 +125,7 @@ public class StageUIManager : SingletonMonoBehaviour<StageUIManager>
         {
             // Time spent paused is taken off the bonus, so it keeps counting down while the app is
             // in the background; an unpause before any pause takes nothing off.
-            System.TimeSpan span = System.DateTime.Now - outTime;
-            double seconds = span.TotalSeconds;
-            boostTime -= (float)seconds;
+            boostTime -= (float)(System.DateTime.Now - outTime).TotalSeconds;
         }
     }
 

@@ -69,10 +69,8 @@ namespace CommonLibrary
 		/// <value><c>true</c> if is single tap; otherwise, <c>false</c>.</value>
 		public static bool IsSingleTap{
 			get {
-				bool ret = false;
 				// True only for exactly one touch; two or more give false.
-				ret = Input.touchCount == 1;
-				return ret;
+				return Input.touchCount == 1;
 			}
 		}
 		/// <summary>
@@ -82,10 +80,7 @@ namespace CommonLibrary
 		public static bool IsDoubleTap
 		{
 			get {
-				bool ret = false;
-				ret = Input.touchCount == 2;
-
-				return ret;
+				return Input.touchCount == 2;
 			}
 		}
 	}

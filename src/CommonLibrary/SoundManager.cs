@@ -241,7 +241,7 @@ namespace CommonLibrary
 				CurrentBgmSrc.volume	= desirableVolume;
 			}
 		}
-		public void FadeBgmVolume(float volumeRate, float duration = 0.5f, Action completedEvent = null)
+		public void FadeBgmVolume(float volumeRate, float duration = CrossFadeDuration, Action completedEvent = null)
 		{
 			desirableVolume			= volumeRate * GameManager.Instance.SettingInfo.BgmVolume;
 
@@ -298,9 +298,8 @@ namespace CommonLibrary
 		{
 			// A new AudioSource is added to the target on every call. The caller owns it and must
 			// remove it.
-			AudioSource audioSource	= targetTr.gameObject.AddComponent<AudioSource>();
+			AudioSource channel		= targetTr.gameObject.AddComponent<AudioSource>();
 
-			var channel				= audioSource;
 			channel.clip			= data.Clip;
 			channel.loop            = isLoop;
 			channel.volume			= GameManager.Instance.SettingInfo.SeVolume;
@@ -310,7 +309,7 @@ namespace CommonLibrary
 			channel.maxDistance		= 10f;
 			channel.Play();
 
-			return audioSource;
+			return channel;
 		}
 
 		// *** 再生系 ***
